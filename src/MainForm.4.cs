@@ -1,5 +1,3 @@
-using HidLibrary;
-using MySerialPort;
 using System;
 using System.Collections;
 using System.Collections.Generic;
