@@ -107,9 +107,9 @@ namespace GARLATIX
         /// <param name="TimeOut">超时时间(ms)</param>         
         public byte SerialInBytes(int ReadBytesCount, uint TimeOut)
         {
-            // The threshold is used here only as the requested byte count. The loop polls
-            // BytesToRead and does not wait for the DataReceived event.
-            SerialPort_Communiction.ReceivedBytesThreshold = ReadBytesCount;
+            // The loop polls BytesToRead for the requested byte count and does not wait for the
+            // DataReceived event, so ReceivedBytesThreshold (which Mono does not implement) is not
+            // needed.
             SerialRecieveFlag = false;
             //设置超时             
             SerialTimer.Interval = TimeOut;
@@ -125,10 +125,10 @@ namespace GARLATIX
                 {
                     // ReceiveData is reallocated on every pass. After a timeout it holds zeros,
                     // not the partial data.
-                    ReceiveData = new byte[SerialPort_Communiction.ReceivedBytesThreshold];
-                    if (SerialPort_Communiction.BytesToRead >= SerialPort_Communiction.ReceivedBytesThreshold)
+                    ReceiveData = new byte[ReadBytesCount];
+                    if (SerialPort_Communiction.BytesToRead >= ReadBytesCount)
                     {
-                        SerialPort_Communiction.Read(ReceiveData, 0, SerialPort_Communiction.ReceivedBytesThreshold);
+                        SerialPort_Communiction.Read(ReceiveData, 0, ReadBytesCount);
                         SerialRecieveFlag = true;
                         #region DEBUG输出
                         if (DevMode)
@@ -186,7 +186,6 @@ namespace GARLATIX
         /// <param name="logInfo">记录信息</param>
         public byte SerialInBytes(int ReadBytesCount, uint TimeOut, string logInfo)
         {
-            SerialPort_Communiction.ReceivedBytesThreshold = ReadBytesCount;
             SerialRecieveFlag = false;
             //设置超时             
             SerialTimer.Interval = TimeOut;
@@ -197,10 +196,10 @@ namespace GARLATIX
                 #region 串口读取数据
                 try
                 {
-                    ReceiveData = new byte[SerialPort_Communiction.ReceivedBytesThreshold];
-                    if (SerialPort_Communiction.BytesToRead >= SerialPort_Communiction.ReceivedBytesThreshold)
+                    ReceiveData = new byte[ReadBytesCount];
+                    if (SerialPort_Communiction.BytesToRead >= ReadBytesCount)
                     {
-                        SerialPort_Communiction.Read(ReceiveData, 0, SerialPort_Communiction.ReceivedBytesThreshold);
+                        SerialPort_Communiction.Read(ReceiveData, 0, ReadBytesCount);
                         SerialRecieveFlag = true;
                         #region DEBUG输出
                         if (DevMode)
