@@ -314,11 +314,24 @@ namespace GARLATIX
             if (dialog_result == DialogResult.OK)
             {
                 TextBox_HexFile.Text = OpenFileDialog_ISP.FileName;
-                if (file_processer.IntelHexFormatDecode(TextBox_HexFile.Text, ref HexData, segsInfo) != 0)
-                {
-                    LogInfo("Hex文件格式错误！", InfoColor.Red);
-                }
+                DecodeHexFile();
             }
+        }
+        /// <summary>
+        /// 解码TextBox_HexFile中的文件；M010、M012系列随后按文件内容设置加密选项
+        /// </summary>
+        private byte DecodeHexFile()
+        {
+            if (file_processer.IntelHexFormatDecode(TextBox_HexFile.Text, ref HexData, segsInfo) != 0)
+            {
+                LogInfo("Hex文件格式错误！", InfoColor.Red);
+                return 1;
+            }
+            if (SelectedMCU.MCUName == "HC32F460xExx" || SelectedMCU.MCUName == "HC32D391")
+                M010EncryptionSet();
+            else if (SelectedMCU.MCUName == "HC32F120" || SelectedMCU.MCUName == "HC32M120")
+                M012EncryptionSet();
+            return 0;
         }
         #endregion
         #region 功能选项
