@@ -312,7 +312,7 @@ namespace GARLATIX
         {
             if (Encrypted == true)
             {
-                DialogResult dr = MessageBox.Show("芯片已加密，确实需要全擦除吗？", "提示信息",
+                DialogResult dr = ShowMessage("芯片已加密，确实需要全擦除吗？", "提示信息",
                     MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk);
                 if (dr == DialogResult.OK)
                 {

@@ -123,7 +123,7 @@ namespace GARLATIX
             // assumed to be still running.
             if (Encrypted == true)
             {
-                DialogResult result = MessageBox.Show("MCU已被加密，需要手动重启MCU，请在手动重启MCU后点击“是(Y)”",
+                DialogResult result = ShowMessage("MCU已被加密，需要手动重启MCU，请在手动重启MCU后点击“是(Y)”",
                     "manually reset mcu!", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                 if (result == DialogResult.Yes)
                 {
@@ -894,7 +894,7 @@ namespace GARLATIX
                 // more is written here, including the 4-byte write for the listed MCUs.
                 if (this.AutoNumIn[0] == true | this.AutoNumIn[1] == true | this.AutoNumIn[2] == true | this.AutoNumIn[3] == true)
                 {
-                    DialogResult result1 = MessageBox.Show("自动编号地址与用户代码重叠，是否继续操作？", "提示",
+                    DialogResult result1 = ShowMessage("自动编号地址与用户代码重叠，是否继续操作？", "提示",
                         MessageBoxButtons.YesNo, MessageBoxIcon.Warning);
                     if (result1 == DialogResult.No)
                     {
