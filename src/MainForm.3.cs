@@ -1218,8 +1218,10 @@ namespace GARLATIX
             return 0;
         }
         /// <summary>
-        /// Sums the 16 bytes of the target file starting at flash address 0x410. The sum wraps in
-        /// Int16 because the += on a short is implicitly narrowed.
+        /// Sums the 16 bytes of the target file starting at flash address 0x410, each taken as
+        /// (byte - 0xFF): M010M012_Write skips these key words, so the chip still holds 0xFF there
+        /// when it is verified. The sum wraps in Int16 because the += on a short is implicitly
+        /// narrowed.
         /// </summary>
         private Int16 M010_Security_KeyArea_CheckSum()
         {
@@ -1238,6 +1240,7 @@ namespace GARLATIX
                             for (int k = 0; k < 16; k++)
                             {
                                 ckValue += HexData[mySegsInfo.Offset[i] + j + k];
+                                ckValue -= 0x00ff;
                             }
                         }
                         catch
