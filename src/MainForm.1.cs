@@ -177,21 +177,18 @@ namespace GARLATIX
             if (args.Length < 3)
                 return;
             ComboBox_COM.Text = args[0];
-            ComboBox_TargetMCU.SelectedItem = args[1];
             TextBox_HexFile.Text = args[2];
-            if (ComboBox_TargetMCU.Text != args[1])
+            if (!ComboBox_TargetMCU.Items.Contains(args[1]))
             {
                 LogInfo("请选择正确的目标MCU!", InfoColor.Red);
                 BeginInvoke(new Action(Close));
+                return;
             }
-            else if (DecodeHexFile() != 0)
-            {
+            ComboBox_TargetMCU.SelectedItem = args[1];
+            if (DecodeHexFile() != 0)
                 BeginInvoke(new Action(Close));
-            }
             else
-            {
                 Button_Download_Click(sender, e);
-            }
         }
 
         private void Button_Download_Click(object sender, EventArgs e)
