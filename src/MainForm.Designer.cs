@@ -237,16 +237,16 @@ namespace GARLATIX
             this.ComboBox_Frequency.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.ComboBox_Frequency.Location = new System.Drawing.Point(90, 78);
             this.ComboBox_Frequency.Name = "ComboBox_Frequency";
-            this.ComboBox_Frequency.Size = new System.Drawing.Size(120, 24);
+            this.ComboBox_Frequency.Size = new System.Drawing.Size(85, 24);
             this.ComboBox_Frequency.TabIndex = 8;
             // 
             // Panel_Duplex
             // 
             this.Panel_Duplex.Controls.Add(this.RadioButton_HalfDuplex);
             this.Panel_Duplex.Controls.Add(this.RadioButton_FullDuplex);
-            this.Panel_Duplex.Location = new System.Drawing.Point(215, 78);
+            this.Panel_Duplex.Location = new System.Drawing.Point(178, 78);
             this.Panel_Duplex.Name = "Panel_Duplex";
-            this.Panel_Duplex.Size = new System.Drawing.Size(140, 24);
+            this.Panel_Duplex.Size = new System.Drawing.Size(180, 24);
             this.Panel_Duplex.TabIndex = 9;
             // 
             // RadioButton_HalfDuplex
@@ -254,15 +254,17 @@ namespace GARLATIX
             this.RadioButton_HalfDuplex.AutoSize = true;
             this.RadioButton_HalfDuplex.Location = new System.Drawing.Point(0, 2);
             this.RadioButton_HalfDuplex.Name = "RadioButton_HalfDuplex";
+            this.RadioButton_HalfDuplex.Size = new System.Drawing.Size(92, 20);
             this.RadioButton_HalfDuplex.TabIndex = 10;
             this.RadioButton_HalfDuplex.Text = "半双工";
             // 
             // RadioButton_FullDuplex
             // 
             this.RadioButton_FullDuplex.AutoSize = true;
-            this.RadioButton_FullDuplex.Location = new System.Drawing.Point(70, 2);
+            this.RadioButton_FullDuplex.Location = new System.Drawing.Point(92, 2);
             this.RadioButton_FullDuplex.Checked = true;
             this.RadioButton_FullDuplex.Name = "RadioButton_FullDuplex";
+            this.RadioButton_FullDuplex.Size = new System.Drawing.Size(88, 20);
             this.RadioButton_FullDuplex.TabIndex = 11;
             this.RadioButton_FullDuplex.Text = "全双工";
             // 
@@ -388,6 +390,7 @@ namespace GARLATIX
             this.RadioButton_ChipErase.Location = new System.Drawing.Point(90, 22);
             this.RadioButton_ChipErase.Checked = true;
             this.RadioButton_ChipErase.Name = "RadioButton_ChipErase";
+            this.RadioButton_ChipErase.Size = new System.Drawing.Size(96, 20);
             this.RadioButton_ChipErase.TabIndex = 25;
             this.RadioButton_ChipErase.Text = "全片擦除";
             // 
@@ -461,7 +464,7 @@ namespace GARLATIX
             // checkBox_Encrypt3
             // 
             this.checkBox_Encrypt3.AutoSize = true;
-            this.checkBox_Encrypt3.Location = new System.Drawing.Point(210, 22);
+            this.checkBox_Encrypt3.Location = new System.Drawing.Point(225, 22);
             this.checkBox_Encrypt3.Name = "checkBox_Encrypt3";
             this.checkBox_Encrypt3.TabIndex = 33;
             this.checkBox_Encrypt3.Text = "写保护";

@@ -141,6 +141,40 @@ namespace GARLATIX.Tests
             }
         }
 
+        [Fact]
+        public void DuplexAndProtectionOptionsShowWholeInBothLanguages()
+        {
+            using (Bench bench = new Bench(chip: false))
+            {
+                MainForm form = bench.Form;
+                foreach (ToolStripMenuItem language in new[] { form.EnglishToolStripMenuItem, form.ChineseToolStripMenuItem })
+                {
+                    Bench.OnUi(() => language.PerformClick());
+                    bench.Select("HC32F120");
+                    AssertWhole(form.RadioButton_HalfDuplex, form.RadioButton_FullDuplex, form.RadioButton_ChipErase, form.RadioButton_PageErase);
+                    Bench.OnUi(() => Bench.Click(form.RadioButton_HalfDuplex));
+                    Assert.False(Bench.OnUi(() => form.RadioButton_FullDuplex.Checked));
+                    Bench.OnUi(() => Bench.Click(form.RadioButton_FullDuplex));
+                    Assert.False(Bench.OnUi(() => form.RadioButton_HalfDuplex.Checked));
+                    bench.Select("HC32F4A0");
+                    AssertWhole(form.CheckBox_Encrypt, form.CheckBox_Encrypt2, form.checkBox_Encrypt3);
+                }
+            }
+        }
+
+        /// <summary>Each control is wide enough for its caption, and a click on its circle or box reaches it.</summary>
+        static void AssertWhole(params Control[] controls)
+        {
+            Bench.OnUi(() =>
+            {
+                foreach (Control c in controls)
+                {
+                    Assert.True(c.PreferredSize.Width <= c.Width && c.Right <= c.Parent.ClientSize.Width, c.Name);
+                    Assert.Same(c, c.Parent.GetChildAtPoint(new System.Drawing.Point(c.Left + 6, c.Top + c.Height / 2)));
+                }
+            });
+        }
+
         static object[] Captions(MainForm form)
         {
             return Bench.OnUi(() => new object[] { form.Button_Download.Text, form.Button_Upload.Text, form.Button_OpenClose.Text,
