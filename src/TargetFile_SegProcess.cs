@@ -23,7 +23,7 @@ namespace TargetFile_SegProcess
         /// Intel HEX文件解码：连续的数据合为一段，地址不连续则开始新的一段。
         /// data只保存各段的数据，按段的顺序排列。
         /// </summary>
-        /// <returns>0:解码成功，1:文件不存在，2:记录格式或校验和错误</returns>
+        /// <returns>0:解码成功，1:文件不存在，2:记录格式或校验和错误，或文件中没有数据</returns>
         public byte IntelHexFormatDecode(string path, ref byte[] data, SegsInfo segs)
         {
             segs.flashAddr.Clear();
@@ -90,7 +90,7 @@ namespace TargetFile_SegProcess
                         break;
                     case 0x01:
                         data = bytes.ToArray();
-                        return 0;
+                        return bytes.Count == 0 ? Fail(segs) : (byte)0;
                     case 0x02:
                     case 0x04:
                         //扩展段地址(02)左移4位，扩展线性地址(04)左移16位
@@ -108,7 +108,7 @@ namespace TargetFile_SegProcess
                 }
             }
             data = bytes.ToArray();
-            return 0;
+            return bytes.Count == 0 ? Fail(segs) : (byte)0;
         }
 
         private byte Fail(SegsInfo segs)

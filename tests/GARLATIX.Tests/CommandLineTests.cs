@@ -39,7 +39,8 @@ namespace GARLATIX.Tests
             using (Bench bench = new Bench())
             {
                 string broken = bench.HexFile("broken.hex", ":10000000FF");
-                foreach (string path in new[] { broken, Path.Combine(bench.Dir, "missing.hex") })
+                File.WriteAllText(Path.Combine(bench.Dir, "empty.hex"), "");
+                foreach (string path in new[] { broken, Path.Combine(bench.Dir, "missing.hex"), Path.Combine(bench.Dir, "empty.hex"), bench.HexFile("end.hex") })
                     Assert.Equal(new[] { "Hex文件格式错误！" }, Run(bench.Port, "HC32L110x6xx", path));
             }
         }

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Text;
 using Xunit;
@@ -37,6 +38,13 @@ namespace GARLATIX.Tests
                     Assert.EndsWith("Hex文件格式错误！", bench.Log);
                     Assert.Empty(bench.Form.segsInfo.flashAddr);
                     Bench.OnUi(() => bench.Form.richTextBox_Info.Clear());
+                }
+                // A file without data records: empty, or the end record alone.
+                File.WriteAllText(Path.Combine(bench.Dir, "empty.hex"), "");
+                foreach (string empty in new[] { Path.Combine(bench.Dir, "empty.hex"), bench.HexFile("end.hex") })
+                {
+                    bench.OpenHex(empty);
+                    Assert.EndsWith("Hex文件格式错误！", bench.Log);
                 }
             }
         }

@@ -34,7 +34,7 @@ namespace GARLATIX.Tests
         }
 
         [Fact]
-        public void WithoutAHexFileTheWholeFlashIsSaved()
+        public void WithoutAHexFileOrWithOneWithoutDataTheWholeFlashIsSaved()
         {
             using (Bench bench = new Bench())
             {
@@ -43,11 +43,15 @@ namespace GARLATIX.Tests
                 bench.OpenHex(bench.HexFile("image.hex", Bench.Segment(0x3E00, image)));
                 bench.Download();
                 Bench.OnUi(() => bench.Form.TextBox_HexFile.Text = "");
-                string saved = Path.Combine(bench.Dir, "all.hex");
-                Assert.Contains("Hex文件不存在或格式错误！上传目标MCU整个Flash数据...", bench.Upload(saved));
-                SegsInfo segs = new SegsInfo();
-                Assert.Equal(Enumerable.Repeat((byte)0xFF, 0x3E00).Concat(image), Decode(saved, segs));
-                Assert.Equal(0u, segs.flashAddr.Single());
+                for (int i = 0; i < 2; i++)
+                {
+                    string saved = Path.Combine(bench.Dir, "all" + i + ".hex");
+                    Assert.Contains("Hex文件不存在或格式错误！上传目标MCU整个Flash数据...", bench.Upload(saved));
+                    SegsInfo segs = new SegsInfo();
+                    Assert.Equal(Enumerable.Repeat((byte)0xFF, 0x3E00).Concat(image), Decode(saved, segs));
+                    Assert.Equal(0u, segs.flashAddr.Single());
+                    bench.OpenHex(bench.HexFile("end.hex"));
+                }
             }
         }
 
