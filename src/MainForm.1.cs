@@ -210,13 +210,13 @@ namespace GARLATIX
 
         #region 乱序页设置
         /// <summary>
-        /// TextBox_Disorder中的乱序页设置(十六进制)，空白或无效时为0
+        /// TextBox_Disorder中的乱序页设置(十六进制)，只取cb1..cb14对应的第1-14位，空白或无效时为0
         /// </summary>
         public uint DisorderValue()
         {
             uint value;
             uint.TryParse(TextBox_Disorder.Text, NumberStyles.HexNumber, null, out value);
-            return value;
+            return value & 0x7FFE;
         }
 
         private void CheckBox_Disorder_CheckedChanged(object sender, EventArgs e)

@@ -147,14 +147,19 @@ namespace GARLATIX.Tests
                     form.CheckBox_Encrypt2.Checked = true;
                     form.TextBox_Password.Text = "secret";
                     form.CheckBox_Disorder.Checked = true;
-                    form.TextBox_Disorder.Text = "0006";
+                    form.TextBox_Disorder.Text = "8001";
+                    form.DevModeToolStripMenuItem.PerformClick();
                 });
+                // The disorder pages are bits 1-14 only, as the boxes show them.
+                const string disorderFrame = "|:-->49 0B 18 04 00 00 08 00 63 78 77 40 ";
                 string log = bench.Download();
+                Assert.Contains(disorderFrame + "00 00 00 00 ", log);
                 Assert.Contains(Match(Image), log);
                 Assert.Contains("-->加密成功！", log);
                 Assert.Matches("读保护1成功\r\n[^\n]*读保护2成功$", log);
-                Bench.OnUi(() => form.richTextBox_Info.Clear());
+                Bench.OnUi(() => { form.richTextBox_Info.Clear(); form.TextBox_Disorder.Text = "400A"; });
                 log = bench.Download();
+                Assert.Contains(disorderFrame + "0A 40 00 00 ", log);
                 Assert.Contains("重启芯片成功！", log);
                 Assert.Matches("读保护1成功\r\n[^\n]*读保护2成功$", log);
             }
