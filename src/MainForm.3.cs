@@ -992,7 +992,7 @@ namespace GARLATIX
                     }
                     else
                     {
-                        if (mySegsInfo.Len[i] - WritePacketSize * (long)j < WritePacketSize)
+                        if (pageData.Length != mySegsInfo.Len[i] - WritePacketSize * (long)j)
                             Array.Resize(ref pageData, (int)(mySegsInfo.Len[i] - WritePacketSize * (UInt32)j));
                         Array.Copy(targetHex, mySegsInfo.Offset[i] + j * WritePacketSize, pageData, 0, mySegsInfo.Len[i] - WritePacketSize * j);
                     }

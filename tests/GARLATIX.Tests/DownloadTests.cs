@@ -43,6 +43,18 @@ namespace GARLATIX.Tests
         }
 
         [Fact]
+        public void AOnePacketSegmentAfterAShorterLastPacketIsProgrammed()
+        {
+            using (Bench bench = new Bench())
+            {
+                byte[] packet = Bench.Data(0x200, 9);
+                bench.Select("HC32L110x6xx");
+                bench.OpenHex(bench.HexFile("image.hex", Bench.Segment(0, Tail), Bench.Segment(0x2000, packet)));
+                Assert.EndsWith(Match(Tail, packet), bench.Download());
+            }
+        }
+
+        [Fact]
         public void ChipErasePageEraseAndBlankCheck()
         {
             using (Bench bench = new Bench())
