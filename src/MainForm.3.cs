@@ -1104,8 +1104,7 @@ namespace GARLATIX
             else
             {
                 byte[] data1 = null;
-                // Bytes before the first key word are written first. A failure in that write is
-                // overwritten by the next result.
+                // Bytes before the first key word are written first; a failure there ends the write.
                 if ((firstFour - flashAddr) != 0)
                 {
                     data1 = new byte[firstFour - flashAddr];
@@ -1114,8 +1113,8 @@ namespace GARLATIX
                 }
                 // If the packet ends right after the key words, nothing more is written and those
                 // key bytes are never sent.
-                if (orgData.Length == (count + (data1 == null ? 0 : data1.Length)))
-                    return 0;
+                if (result != 0 || orgData.Length == (count + (data1 == null ? 0 : data1.Length)))
+                    return result;
                 UInt32 start_thirty_two = 0;
                 start_thirty_two = count;
                 if (data1 != null)
