@@ -152,10 +152,10 @@ namespace GARLATIX
 
         /// <summary>
         /// Compares the checksum the device reports against the 16-bit byte sum of HexData.
-        /// "Normal" adds the device sum over every segment. M010 and M012 ask the device only about
-        /// the first segment and add corrections for the protection areas. Any other type leaves
-        /// check_sum at 0. Returns the Verify status, where 0 means the frame was good; a checksum
-        /// mismatch only logs.
+        /// "Normal" adds the device sum over every segment, up to the first frame that fails. M010
+        /// and M012 ask the device only about the first segment and add corrections for the
+        /// protection areas. Any other type leaves check_sum at 0. Returns the Verify status, where 0
+        /// means the frame was good; a checksum mismatch only logs.
         /// </summary>
         public byte CheckSum_By_Seg(string mcuType)
         {
@@ -172,6 +172,8 @@ namespace GARLATIX
                     for (int j = 0; j < segsNum; j++)
                     {
                         SingleVerify_Result = Verify(BitConverter.GetBytes(segs.flashAddr[j]), (int)segs.Len[j], ref value);
+                        if (SingleVerify_Result != 0)
+                            break;
                         // The device returns the 16-bit sum low byte first, in value[0] and
                         // value[1].
                         check_sum += (ushort)((value[1] << 8) + value[0]);
