@@ -590,9 +590,15 @@ namespace GARLATIX
             byte[] protectData = new byte[12];   //口令数据区
             protectData.Initialize();
             protectData.ToString();
-            // The password is copied in its default ANSI encoding and zero-padded to 12 bytes. The
-            // copy length is the character count, so text longer than 12 characters throws.
-            Array.Copy(Encoding.Default.GetBytes(TextBox_Password.Text), 0, protectData, 0, (TextBox_Password.Text).Length);
+            // The password is copied in its default ANSI encoding and zero-padded to 12 bytes; a
+            // password of more bytes is refused.
+            byte[] passWordBytes = Encoding.Default.GetBytes(TextBox_Password.Text);
+            if (passWordBytes.Length > protectData.Length)
+            {
+                LogInfo("口令超过12字节！", InfoColor.Red);
+                return 1;
+            }
+            Array.Copy(passWordBytes, 0, protectData, 0, passWordBytes.Length);
 
             byte result = 1;        //操作结果默认失败！
             if (mcuType == "M010")

@@ -157,7 +157,7 @@ namespace GARLATIX.Tests
                 {
                     form.CheckBox_Encrypt.Checked = true;
                     form.CheckBox_Encrypt2.Checked = true;
-                    form.TextBox_Password.Text = "secret";
+                    form.TextBox_Password.Text = "密码";
                     form.CheckBox_Disorder.Checked = true;
                     form.TextBox_Disorder.Text = "8001";
                     form.DevModeToolStripMenuItem.PerformClick();
@@ -165,6 +165,8 @@ namespace GARLATIX.Tests
                 // The disorder pages are bits 1-14 only, as the boxes show them.
                 const string disorderFrame = "|:-->49 0B 18 04 00 00 08 00 63 78 77 40 ";
                 string log = bench.Download();
+                // The password goes whole, as its bytes, into the 12-byte field.
+                Assert.Contains("|:-->49 04 EC FF 17 03 0C 00 E5 AF 86 E7 A0 81 00 00 00 00 00 00 ", log);
                 Assert.Contains(disorderFrame + "00 00 00 00 ", log);
                 Assert.Contains(Match(Image), log);
                 Assert.Contains("-->加密成功！", log);
@@ -174,6 +176,9 @@ namespace GARLATIX.Tests
                 Assert.Contains(disorderFrame + "0A 40 00 00 ", log);
                 Assert.Contains("重启芯片成功！", log);
                 Assert.Matches("读保护1成功\r\n[^\n]*读保护2成功$", log);
+                Bench.OnUi(() => form.TextBox_Password.Text = "密码密码密码");
+                Assert.EndsWith("口令超过12字节！", bench.Download());
+                Assert.True(bench.Failed);
             }
         }
 
