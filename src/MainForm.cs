@@ -142,6 +142,8 @@ namespace GARLATIX
                 catch
                 {
                     /*串口异常*/
+                    SerialTimer.Stop();
+                    SerialTimeOutFlag = false;
                     return 1;
                 }
                 #endregion
@@ -157,7 +159,7 @@ namespace GARLATIX
                     if (SerialPort_Communiction.BytesToRead > 0)
                     {
                         byte[] data = new byte[SerialPort_Communiction.BytesToRead];
-                        SerialPort_Communiction.Read(data, 0, SerialPort_Communiction.BytesToRead);
+                        SerialPort_Communiction.Read(data, 0, data.Length);
                         LogInfo("|:<--" + ByteArrayToHexString(data), InfoColor.Red);
                     }
                     else
@@ -213,6 +215,8 @@ namespace GARLATIX
                 catch
                 {
                     /*串口异常*/
+                    SerialTimer.Stop();
+                    SerialTimeOutFlag = false;
                     return 1;
                 }
                 #endregion
