@@ -150,7 +150,7 @@ namespace ChipStandIn
             return s;
         }
 
-        // Same CRC-16 as Crc16Calc in MainForm.2.cs.
+        // Same CRC-16 as Crc16Calc in MainForm.Connection.cs.
         static ushort Crc16(byte[] d, int offset, int count)
         {
             ushort crc = 0xFFFF;
