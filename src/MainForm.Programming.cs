@@ -112,7 +112,6 @@ namespace GARLATIX
             return ReceiveData[1];//返回加密状态
         }
 
-        #region 这次修改
         /// <summary>
         /// M001的重启处理
         /// </summary>
@@ -178,7 +177,6 @@ namespace GARLATIX
             }
             return 0;
         }
-        #endregion
         /// <summary>
         /// 芯片重启(此函数内不提供恢复通讯设置的接口，需要程序员自行添加)
         /// </summary>
