@@ -379,12 +379,12 @@ namespace GARLATIX
         /// </summary>
         public byte DowanLoadRamCodeDate(uint crystal)
         {
-            byte[] Receive_ByteArray = new byte[this.BinData.Length + 1];
+            byte[] Send_ByteArray = new byte[this.BinData.Length + 1];
             Array.Copy(BitConverter.GetBytes(crystal), 0, this.BinData, this.BinData.Length - 4, 4);
             byte CheckSum = this.CheckSum(this.BinData, 0, this.BinData.Length);
-            Array.Copy(this.BinData, 0, Receive_ByteArray, 0, this.BinData.Length);
-            Receive_ByteArray[this.BinData.Length] = CheckSum;
-            SerialOutBytes(Receive_ByteArray, 0, Receive_ByteArray.Length);
+            Array.Copy(this.BinData, 0, Send_ByteArray, 0, this.BinData.Length);
+            Send_ByteArray[this.BinData.Length] = CheckSum;
+            SerialOutBytes(Send_ByteArray, 0, Send_ByteArray.Length);
             SerialInBytes(1,5000);
             if (ReceiveData[0] != 0x01)
             {
@@ -575,15 +575,15 @@ namespace GARLATIX
             {
                 byte[] Data = new byte[Cnt];
                 Array.ConstrainedCopy(ReceiveData, 3, Data, 0, Data.Length);
-                string tmp = System.Text.Encoding.ASCII.GetString(Data);
-                LogInfo("商业编号：" + tmp);
+                string PartNumber = System.Text.Encoding.ASCII.GetString(Data);
+                LogInfo("商业编号：" + PartNumber);
                 string Selected = SelectedMCU.MCUName;
                 // Only characters 0-3, 6 and 9 of the selected name and the reported part number
                 // are compared. Both strings must be at least 10 characters long, otherwise
                 // Substring throws ArgumentOutOfRangeException.
-                if (Selected.Substring(0, 4) != tmp.Substring(0, 4) || Selected.Substring(6, 1) != tmp.Substring(6, 1) || Selected.Substring(9, 1) != tmp.Substring(9, 1))
+                if (Selected.Substring(0, 4) != PartNumber.Substring(0, 4) || Selected.Substring(6, 1) != PartNumber.Substring(6, 1) || Selected.Substring(9, 1) != PartNumber.Substring(9, 1))
                 {
-                    LogInfo("请选择正确的目标MCU! 连接的MCU商业编号为：" + tmp, InfoColor.Red);
+                    LogInfo("请选择正确的目标MCU! 连接的MCU商业编号为：" + PartNumber, InfoColor.Red);
                     RunErrorDisplay();
                     return 1;
                 }
@@ -819,13 +819,13 @@ namespace GARLATIX
         public byte SetBaudRate(int BaudRate)
         {
             List<byte> FrameArray = new List<byte>() { 0x49 };
-            byte[] x1, x4, xBaudRate;
-            x1 = new byte[] { 0x01 };
-            x4 = new byte[] { 0x04, 0x00 };
+            byte[] Cmd, Len, xBaudRate;
+            Cmd = new byte[] { 0x01 };
+            Len = new byte[] { 0x04, 0x00 };
             xBaudRate = BitConverter.GetBytes(BaudRate);
-            FrameArray.InsertRange(1, x1);
+            FrameArray.InsertRange(1, Cmd);
             FrameArray.InsertRange(2, new byte[] { 0x00, 0x00, 0x00, 0x00 });
-            FrameArray.InsertRange(6, x4);
+            FrameArray.InsertRange(6, Len);
             FrameArray.InsertRange(8, xBaudRate);
             byte[] CheckSumTemp = new byte[] { CheckSum(FrameArray.ToArray(), 0, FrameArray.ToArray().Length) };
             FrameArray.InsertRange(12, CheckSumTemp);
@@ -882,11 +882,11 @@ namespace GARLATIX
         public byte UploadCheckEncrypt()
         {
             List<byte> FrameArray = new List<byte>() { 0x49 };
-            byte[] x8, Addr, Len;
-            x8 = new byte[] { 0x08 };
+            byte[] Cmd, Addr, Len;
+            Cmd = new byte[] { 0x08 };
             Addr = new byte[4];
             Len = new byte[2];
-            FrameArray.InsertRange(1, x8);
+            FrameArray.InsertRange(1, Cmd);
             FrameArray.InsertRange(2, Addr);
             FrameArray.InsertRange(6, Len);
             byte[] CheckSumTemp = new byte[] { CheckSum(FrameArray.ToArray(), 0, FrameArray.ToArray().Length) };

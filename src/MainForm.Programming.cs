@@ -950,9 +950,9 @@ namespace GARLATIX
             uint count_page_by_seg = 0;
             byte result = 0;
 
-            float ProgressBarForLongLongNone;
-            uint l = 0;
-            uint k = 0;
+            float StepSize;
+            uint Step = 0;
+            uint ProgressStart = 0;
             //计算总页数
             for (int i = 0; i < count; i++)
             {
@@ -965,8 +965,8 @@ namespace GARLATIX
             }
             // This is integer division before the float conversion. It would divide by zero only
             // if count_page_by_seg were 0, which happens only when there are no segments.
-            ProgressBarForLongLongNone = 45000 / count_page_by_seg;
-            k = 25;
+            StepSize = 45000 / count_page_by_seg;
+            ProgressStart = 25;
             count_page_by_seg = 0;
             for (int i = 0; i < count; i++)
             {
@@ -1012,9 +1012,9 @@ namespace GARLATIX
                     {
                         break;
                     }
-                    l++;
+                    Step++;
                     // Progress runs from 25 up to about 25 + 45000/1000 = 70.
-                    this.ProgressBarvalue = (int)(k + l * ProgressBarForLongLongNone / 1000);
+                    this.ProgressBarvalue = (int)(ProgressStart + Step * StepSize / 1000);
                 }
                 if (result != 0)
                 {
@@ -1113,15 +1113,15 @@ namespace GARLATIX
                 // key bytes are never sent.
                 if (result != 0 || orgData.Length == (count + (data1 == null ? 0 : data1.Length)))
                     return result;
-                UInt32 start_thirty_two = 0;
-                start_thirty_two = count;
+                UInt32 resume_offset = 0;
+                resume_offset = count;
                 if (data1 != null)
-                    start_thirty_two = start_thirty_two + (uint)data1.Length;
-                byte[] data2 = new byte[orgData.Length - start_thirty_two];
-                Array.Copy(orgData, start_thirty_two, data2, 0, data2.Length);
+                    resume_offset = resume_offset + (uint)data1.Length;
+                byte[] data2 = new byte[orgData.Length - resume_offset];
+                Array.Copy(orgData, resume_offset, data2, 0, data2.Length);
                 // Writing resumes right after the key words, which are skipped; this assumes those
                 // words lie contiguously from the first one.
-                result = Write(BitConverter.GetBytes(flashAddr + (uint)start_thirty_two), data2);
+                result = Write(BitConverter.GetBytes(flashAddr + (uint)resume_offset), data2);
                 return result;
             }
         }

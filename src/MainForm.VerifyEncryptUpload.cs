@@ -106,11 +106,11 @@ namespace GARLATIX
             if (AutoNumIn[0] || AutoNumIn[1] || AutoNumIn[2] || AutoNumIn[3])  //只要新写入的数据里面有自动编号区域的数据，这部分的校验和就不再计算
                 return 0x0;
             ushort num_check_sum = 0x0;
-            byte[] aa = BitConverter.GetBytes(CurrentNumber);
-            num_check_sum += aa[0];
-            num_check_sum += aa[1];
-            num_check_sum += aa[2];
-            num_check_sum += aa[3];
+            byte[] num_bytes = BitConverter.GetBytes(CurrentNumber);
+            num_check_sum += num_bytes[0];
+            num_check_sum += num_bytes[1];
+            num_check_sum += num_bytes[2];
+            num_check_sum += num_bytes[3];
             return (short)num_check_sum;
         }
 
@@ -860,8 +860,8 @@ namespace GARLATIX
             }
 
             // This is integer division before it is converted to double, so the step is truncated.
-            double perByteIndicatingProgress = 80000 / oneWholeSegByRead;
-            int retryNum = 0, retryAlreadyNum = 10;
+            double perReadProgress = 80000 / oneWholeSegByRead;
+            int readCount = 0, progressStart = 10;
             oneWholeSegByRead = 0;
             byte[] singleReadData = new byte[512];
 
@@ -907,8 +907,8 @@ namespace GARLATIX
                         }
 
                     }
-                    ProgressBarvalue = retryAlreadyNum + (int)((retryNum + 1) * perByteIndicatingProgress / 1000);
-                    retryNum++;
+                    ProgressBarvalue = progressStart + (int)((readCount + 1) * perReadProgress / 1000);
+                    readCount++;
                 }
 
                 if (i == segsNum - 1)
@@ -952,34 +952,34 @@ namespace GARLATIX
         {
             int readSize = Convert.ToInt32(SelectedMCU.PageCount, 10) * Convert.ToInt32(SelectedMCU.PageSize, 10); //number of pages==FLASH_SIZE/FLASH_EACH_PAGE_SIZE
             byte[] UploadData = new byte[readSize];
-            byte[] DUploadData = new byte[512];
+            byte[] singleReadData = new byte[512];
             int numberOfTimesToRead = (readSize - 1) / 512 + 1;
-            double perByteIndicatingProgress = 80000 / numberOfTimesToRead;
-            int retryNum = 10;
+            double perReadProgress = 80000 / numberOfTimesToRead;
+            int progressStart = 10;
 
             for (int k = 0; k < numberOfTimesToRead; k++)
             {
-                if (UploadRead(BitConverter.GetBytes(Convert.ToInt32(SelectedMCU.StartAddress, 16) + k * 512), 512, ref DUploadData) != (byte)FrameStatus.Succesful)
+                if (UploadRead(BitConverter.GetBytes(Convert.ToInt32(SelectedMCU.StartAddress, 16) + k * 512), 512, ref singleReadData) != (byte)FrameStatus.Succesful)
                 {
                     LogInfo("读取不成功！", InfoColor.Red);
                     RunErrorDisplay();
                     return 1;
                 }
-                Array.ConstrainedCopy(DUploadData, 0, UploadData, k * 512, 512);
-                ProgressBarvalue = retryNum + (int)((k + 1) * perByteIndicatingProgress / 1000);
+                Array.ConstrainedCopy(singleReadData, 0, UploadData, k * 512, 512);
+                ProgressBarvalue = progressStart + (int)((k + 1) * perReadProgress / 1000);
             }
 
 
             //================save as hex file================
-            List<HexLineData> HexData = new List<HexLineData>();
+            List<HexLineData> UploadHexData = new List<HexLineData>();
             Button_Upload.BeginInvoke(new Action(() =>
             {
                 SaveFileDialog_ISP.Filter = "Hex(*.hex)|*.hex";
                 SaveFileDialog_ISP.FileName = "";
                 if (SaveFileDialog_ISP.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
-                    Bin2Hex(0, UploadData, ref HexData, true);
-                    WriteHex(HexData.ToArray(), SaveFileDialog_ISP.FileName);
+                    Bin2Hex(0, UploadData, ref UploadHexData, true);
+                    WriteHex(UploadHexData.ToArray(), SaveFileDialog_ISP.FileName);
                     ProgressBarvalue = 100;
 
                 }
@@ -1107,11 +1107,11 @@ namespace GARLATIX
                 strLine.Append(":");
                 strLine.Append(data.DataLength.ToString("X2"));
                 // The record address is written high byte first, so byte [1] of the little-endian
-                // value comes first, despite the variable names.
-                byte lowAddr = BitConverter.GetBytes(data.Address)[1];
-                byte highAddr = BitConverter.GetBytes(data.Address)[0];
-                strLine.Append(lowAddr.ToString("X2"));
+                // value comes first.
+                byte highAddr = BitConverter.GetBytes(data.Address)[1];
+                byte lowAddr = BitConverter.GetBytes(data.Address)[0];
                 strLine.Append(highAddr.ToString("X2"));
+                strLine.Append(lowAddr.ToString("X2"));
                 strLine.Append(data.DataType);
                 for (int i = 0; i < data.DataLength; i++)
                     strLine.Append(data.Data[i].ToString("X2"));

@@ -352,13 +352,13 @@ namespace GARLATIX
             uint Encrypt2 = 0x00;
             uint DisorderEn = 0x00;
             ushort Disorder = (ushort)(0x0000);
-            TargetFile_SegProcess.SegsInfo s1 = segsInfo;
-            int segs = s1.flashAddr.Count;                  //暂存段数
-            for (int i = 0; i < segs; i++)
+            TargetFile_SegProcess.SegsInfo segs = segsInfo;
+            int segsNum = segs.flashAddr.Count;                  //暂存段数
+            for (int i = 0; i < segsNum; i++)
             {
-                for (int j = 0; j < s1.Len[i]; j++)
+                for (int j = 0; j < segs.Len[i]; j++)
                 {
-                    if (s1.flashAddr[i] + j == 0x410)
+                    if (segs.flashAddr[i] + j == 0x410)
                     {
                         try
                         {
@@ -366,10 +366,10 @@ namespace GARLATIX
                             // lowest address in the low byte. For example, bytes 78 56 34 12 give
                             // 0x12345678. Four bytes from the matching position must exist in this
                             // segment's data or the catch runs.
-                            Encrypt1 = HexData[s1.Offset[i] + j]
-                                + ((uint)HexData[s1.Offset[i] + j + 1] << 8)
-                                | ((uint)HexData[s1.Offset[i] + j + 2] << 16)
-                                | ((uint)HexData[s1.Offset[i] + j + 3] << 24);
+                            Encrypt1 = HexData[segs.Offset[i] + j]
+                                + ((uint)HexData[segs.Offset[i] + j + 1] << 8)
+                                | ((uint)HexData[segs.Offset[i] + j + 2] << 16)
+                                | ((uint)HexData[segs.Offset[i] + j + 3] << 24);
                             passWord = GetPassWordFromHex("M010");
                             // The check box and text box are updated through BeginInvoke, so this
                             // method can run off the UI thread. The lambda captures Encrypt1 and
@@ -394,14 +394,14 @@ namespace GARLATIX
                             TextBox_Password.Text = "";
                         }
                     }
-                    if (s1.flashAddr[i] + j == 0x414)
+                    if (segs.flashAddr[i] + j == 0x414)
                     {
                         try
                         {
-                            Encrypt2 = HexData[s1.Offset[i] + j]
-                                + ((uint)HexData[s1.Offset[i] + j + 1] << 8)
-                                | ((uint)HexData[s1.Offset[i] + j + 2] << 16)
-                                | ((uint)HexData[s1.Offset[i] + j + 3] << 24);
+                            Encrypt2 = HexData[segs.Offset[i] + j]
+                                + ((uint)HexData[segs.Offset[i] + j + 1] << 8)
+                                | ((uint)HexData[segs.Offset[i] + j + 2] << 16)
+                                | ((uint)HexData[segs.Offset[i] + j + 3] << 24);
 
                             CheckBox_Encrypt2.BeginInvoke(new Action(() =>
                             {
@@ -416,22 +416,22 @@ namespace GARLATIX
                             CheckBox_Encrypt2.Checked = false;
                         }
                     }
-                    if (s1.flashAddr[i] + j == 0x418)
+                    if (segs.flashAddr[i] + j == 0x418)
                     {
                         try
                         {
                             // The enable word is read from 0x418 in the same little-endian way as
                             // the protection words.
-                            DisorderEn = HexData[s1.Offset[i] + j]
-                                + ((uint)HexData[s1.Offset[i] + j+1] << 8)
-                                | ((uint)HexData[s1.Offset[i] + j+2] << 16)
-                                | ((uint)HexData[s1.Offset[i] + j + 3] << 24);
+                            DisorderEn = HexData[segs.Offset[i] + j]
+                                + ((uint)HexData[segs.Offset[i] + j+1] << 8)
+                                | ((uint)HexData[segs.Offset[i] + j+2] << 16)
+                                | ((uint)HexData[segs.Offset[i] + j + 3] << 24);
 
                             // The two bytes after the enable word at 0x41C form a 16-bit
                             // little-endian value. The mask 0x7FFE clears bit 15 and bit 0, so
                             // 0x1235 shows as "1234" and 0x8001 shows as "0000".
                             Disorder = (ushort) 
-                                ((HexData[s1.Offset[i] + j + 4]+ ((HexData[s1.Offset[i] + j + 5])<<8))&0x7FFE);
+                                ((HexData[segs.Offset[i] + j + 4]+ ((HexData[segs.Offset[i] + j + 5])<<8))&0x7FFE);
                             CheckBox_Disorder.BeginInvoke(new Action(() => 
                             {
                                 if (DisorderEn == PAGE_DISORDER_EN)
@@ -465,8 +465,8 @@ namespace GARLATIX
         /// </summary>
         private string GetPassWordFromHex(string mcuType)
         {
-            TargetFile_SegProcess.SegsInfo s1 = segsInfo;
-            int segs = s1.flashAddr.Count;                  //暂存段数
+            TargetFile_SegProcess.SegsInfo segs = segsInfo;
+            int segsNum = segs.flashAddr.Count;                  //暂存段数
             string passWord = string.Empty;
 
             int passWordAddress;                            //起始地址
@@ -483,11 +483,11 @@ namespace GARLATIX
                 return passWord;
             }
 
-            for (int i = 0; i < segs; i++)
+            for (int i = 0; i < segsNum; i++)
             {
-                for (int j = 0; j < s1.Len[i]; j++)
+                for (int j = 0; j < segs.Len[i]; j++)
                 {
-                    if (s1.flashAddr[i] + j == passWordAddress)
+                    if (segs.flashAddr[i] + j == passWordAddress)
                     {
                         // Fixed 12-byte field. Bytes at or above 0x80 decode to '?' under ASCII.
                         byte[] passWordByteArray = new byte[12];          //截取存储的12个字节的密码
@@ -495,7 +495,7 @@ namespace GARLATIX
                         {
                             for (int k = 0; k < 12; k++)
                             {
-                                passWordByteArray[k] = HexData[s1.Offset[i] + j + k];
+                                passWordByteArray[k] = HexData[segs.Offset[i] + j + k];
                             }
                             passWord = Encoding.ASCII.GetString(passWordByteArray);
                         }
@@ -515,21 +515,21 @@ namespace GARLATIX
         /// </summary>
         private void M010SetPassWord2FFInHex()
         {
-            TargetFile_SegProcess.SegsInfo s1 = segsInfo;
-            int segs = s1.flashAddr.Count;                  //暂存段数
+            TargetFile_SegProcess.SegsInfo segs = segsInfo;
+            int segsNum = segs.flashAddr.Count;                  //暂存段数
             string passWord = string.Empty;
 
-            for (int i = 0; i < segs; i++)
+            for (int i = 0; i < segsNum; i++)
             {
-                for (int j = 0; j < s1.Len[i]; j++)
+                for (int j = 0; j < segs.Len[i]; j++)
                 {
-                    if (s1.flashAddr[i] + j == 0x7FFEC)
+                    if (segs.flashAddr[i] + j == 0x7FFEC)
                     {
                         try
                         {
                             for (int k = 0; k < 12; k++)
                             {
-                                HexData[s1.Offset[i] + j + k] = 0xFF;
+                                HexData[segs.Offset[i] + j + k] = 0xFF;
                             }
                         }
                         catch
@@ -550,20 +550,20 @@ namespace GARLATIX
             uint Encrypt1 = 0x00;
             string passWord = string.Empty;
             uint Encrypt2 = 0x00;
-            TargetFile_SegProcess.SegsInfo s1 = segsInfo;
-            int segs = s1.flashAddr.Count;                  //暂存段数
-            for (int i = 0; i < segs; i++)
+            TargetFile_SegProcess.SegsInfo segs = segsInfo;
+            int segsNum = segs.flashAddr.Count;                  //暂存段数
+            for (int i = 0; i < segsNum; i++)
             {
-                for (int j = 0; j < s1.Len[i]; j++)
+                for (int j = 0; j < segs.Len[i]; j++)
                 {
-                    if (s1.flashAddr[i] + j == 0xC8)
+                    if (segs.flashAddr[i] + j == 0xC8)
                     {
                         try
                         {
-                            Encrypt1 = HexData[s1.Offset[i] + j]
-                                + ((uint)HexData[s1.Offset[i] + j + 1] << 8)
-                                | ((uint)HexData[s1.Offset[i] + j + 2] << 16)
-                                | ((uint)HexData[s1.Offset[i] + j + 3] << 24);
+                            Encrypt1 = HexData[segs.Offset[i] + j]
+                                + ((uint)HexData[segs.Offset[i] + j + 1] << 8)
+                                | ((uint)HexData[segs.Offset[i] + j + 2] << 16)
+                                | ((uint)HexData[segs.Offset[i] + j + 3] << 24);
                             passWord = GetPassWordFromHex("M012");
                             CheckBox_Encrypt.BeginInvoke(new Action(() =>
                             {
@@ -585,14 +585,14 @@ namespace GARLATIX
                             TextBox_Password.Text = "";
                         }
                     }
-                    if (s1.flashAddr[i] + j == 0xCC)
+                    if (segs.flashAddr[i] + j == 0xCC)
                     {
                         try
                         {
-                            Encrypt2 = HexData[s1.Offset[i] + j]
-                                + ((uint)HexData[s1.Offset[i] + j + 1] << 8)
-                                | ((uint)HexData[s1.Offset[i] + j + 2] << 16)
-                                | ((uint)HexData[s1.Offset[i] + j + 3] << 24);
+                            Encrypt2 = HexData[segs.Offset[i] + j]
+                                + ((uint)HexData[segs.Offset[i] + j + 1] << 8)
+                                | ((uint)HexData[segs.Offset[i] + j + 2] << 16)
+                                | ((uint)HexData[segs.Offset[i] + j + 3] << 24);
 
                             CheckBox_Encrypt2.BeginInvoke(new Action(() =>
                             {
