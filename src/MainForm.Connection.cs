@@ -421,9 +421,9 @@ namespace GARLATIX
                 // Each step folds one input byte into the low byte of the running CRC and shifts
                 // the register right by 8. Changing any shift here breaks frames that the chip
                 // checks and that ACKStatusCheck verifies.
-                b = (byte)(b ^ (byte)(CRC & 0x00FF));
+                b = (byte)(b ^ (CRC & 0x00FF));
 
-                b = (byte)(b ^ (byte)(((b & 0x0F) << 4)));
+                b = (byte)(b ^ ((b & 0x0F) << 4));
 
                 CRC = (ushort)((CRC >> 8) ^ (b << 8) ^ (b << 3) ^ (b >> 4));
             }
@@ -807,7 +807,7 @@ namespace GARLATIX
             byte checksum = 0x00;
             for (int i = offset; i < (offset + lenght); i++)
             {
-                checksum += (byte)data[i];
+                checksum += data[i];
             }
             return checksum;
         }

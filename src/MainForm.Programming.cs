@@ -234,7 +234,7 @@ namespace GARLATIX
             uint ErrAdd = 0;
             // Checks 0x1000 bytes from startPageAddr. Both branches return result, so the blank
             // flag in Result does not change the return value.
-            byte result = BlankCheck(BitConverter.GetBytes(startPageAddr), (uint)(0x1000), ref Result, ref ErrAdd);
+            byte result = BlankCheck(BitConverter.GetBytes(startPageAddr), 0x1000, ref Result, ref ErrAdd);
             if (Result == 0 || result != 0)
             {
                 return result;
@@ -496,7 +496,7 @@ namespace GARLATIX
 
                     // The segment start is rounded down to a page boundary, then advanced one page
                     // at a time.
-                    address = BitConverter.GetBytes((UInt32)(mySegsInfo.flashAddr[i] / PageSize * PageSize + j * PageSize));
+                    address = BitConverter.GetBytes(mySegsInfo.flashAddr[i] / PageSize * PageSize + j * PageSize);
                     Reslust = PageErase(address);
                     if (Reslust != 0)
                         return Reslust;
@@ -518,7 +518,7 @@ namespace GARLATIX
         {
             uint count = 0;
             //需要除的次数
-            uint start = (uint)(flashAddr / page_size * page_size);
+            uint start = flashAddr / page_size * page_size;
             // The length is measured from the aligned page start. For example, with address
             // 0x1010, length 0x20 and page 0x200, start is 0x1000, temp is 0x30, and the count is
             // 1 page.
@@ -688,7 +688,7 @@ namespace GARLATIX
             string ResultStr = "空白";
             if (Result == 0x00)
             {
-                ResultStr = "非空白0x" + Convert.ToString((Int64)ErrAdd,16).ToUpper().PadLeft(8, '0');
+                ResultStr = "非空白0x" + Convert.ToString(ErrAdd,16).ToUpper().PadLeft(8, '0');
                 LogInfo("空白检查成功！检查结果：" + ResultStr);
 
             }
@@ -991,7 +991,7 @@ namespace GARLATIX
                     else
                     {
                         if (pageData.Length != mySegsInfo.Len[i] - WritePacketSize * (long)j)
-                            Array.Resize(ref pageData, (int)(mySegsInfo.Len[i] - WritePacketSize * (UInt32)j));
+                            Array.Resize(ref pageData, (int)(mySegsInfo.Len[i] - WritePacketSize * j));
                         Array.Copy(targetHex, mySegsInfo.Offset[i] + j * WritePacketSize, pageData, 0, mySegsInfo.Len[i] - WritePacketSize * j);
                     }
                     // An unknown mcuType falls through without writing anything and leaves result
@@ -999,13 +999,13 @@ namespace GARLATIX
                     switch (mcuType)
                     {
                         case "Normal":
-                            result = Write(BitConverter.GetBytes((UInt32)(mySegsInfo.flashAddr[i] + j * WritePacketSize)), pageData);
+                            result = Write(BitConverter.GetBytes(mySegsInfo.flashAddr[i] + j * WritePacketSize), pageData);
                             break;
                         case "M010":
-                            result = this.M010M012_Write(pageData, (UInt32)(mySegsInfo.flashAddr[i] + j * WritePacketSize), mcuType);
+                            result = this.M010M012_Write(pageData, mySegsInfo.flashAddr[i] + j * WritePacketSize, mcuType);
                             break;
                         case "M012":
-                            result = this.M010M012_Write(pageData, (UInt32)(mySegsInfo.flashAddr[i] + j * WritePacketSize), mcuType);
+                            result = this.M010M012_Write(pageData, mySegsInfo.flashAddr[i] + j * WritePacketSize, mcuType);
                             break;
                     }
                     if (result != 0)
@@ -1052,7 +1052,7 @@ namespace GARLATIX
             MyList.InsertRange(0x02,Addr);
             MyList.InsertRange(0x06,length);
             MyList.InsertRange(0x08,Data);
-            byte checksum = (CheckSum(MyList.ToArray(), 0, MyList.ToArray().Length));
+            byte checksum = CheckSum(MyList.ToArray(), 0, MyList.ToArray().Length);
             MyList.Insert(8+Data.Length, checksum);
             // Resends the same frame up to 10 times; after that the last reply's status or 1 is
             // returned.
@@ -1072,8 +1072,8 @@ namespace GARLATIX
         //M010/M012的写程序
         private byte M010M012_Write(byte[] orgData, uint flashAddr, string mcuType)
         {
-            uint firstFour = new uint();
-            byte result = new byte();
+            uint firstFour = 0;
+            byte result = 0;
             uint count = 0;
             // Key words that must not be written in a single pass: 4 for M010 and 5 for M012, each
             // 4 bytes wide.
@@ -1121,7 +1121,7 @@ namespace GARLATIX
                 Array.Copy(orgData, resume_offset, data2, 0, data2.Length);
                 // Writing resumes right after the key words, which are skipped; this assumes those
                 // words lie contiguously from the first one.
-                result = Write(BitConverter.GetBytes(flashAddr + (uint)resume_offset), data2);
+                result = Write(BitConverter.GetBytes(flashAddr + resume_offset), data2);
                 return result;
             }
         }
@@ -1166,7 +1166,7 @@ namespace GARLATIX
                             Byte[] NumTemp2 = new byte[1];
                             NumTemp2[0] = NumTemp[i];
                             byte[] VerifyResult = new byte[2];
-                            byte result = Verify(BitConverter.GetBytes((UInt32)(this.NumberAdderss + i)), NumTemp2.Length, ref VerifyResult);
+                            byte result = Verify(BitConverter.GetBytes(this.NumberAdderss + i), NumTemp2.Length, ref VerifyResult);
                             if (result == 0)
                             {
 
@@ -1174,7 +1174,7 @@ namespace GARLATIX
                                 // read back. These are summed and compared with the locally
                                 // computed sum, and any 16-bit overflow wraps the same way on both
                                 // sides.
-                                CalCheckSum += (UInt16)(((UInt16)VerifyResult[1] << 8) + VerifyResult[0]);
+                                CalCheckSum += (UInt16)((VerifyResult[1] << 8) + VerifyResult[0]);
                                 MyCheckSum += CheckSumUInt16(NumTemp2, 0, NumTemp2.Length);
                             }
                             else
@@ -1187,7 +1187,7 @@ namespace GARLATIX
                     }
                     if (CalCheckSum == MyCheckSum)
                     {
-                        LogInfo("自动编号：验证成功，验证结果是：匹配(0x" + Convert.ToString((int)MyCheckSum, 16).ToUpper().PadLeft(4, '0') + ")");
+                        LogInfo("自动编号：验证成功，验证结果是：匹配(0x" + Convert.ToString(MyCheckSum, 16).ToUpper().PadLeft(4, '0') + ")");
                     }
                     else
                     {

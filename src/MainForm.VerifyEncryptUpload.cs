@@ -269,7 +269,7 @@ namespace GARLATIX
         /// </summary>
         public byte Verify(byte[] Address, int lenght, ref byte[] Data)
         {
-            List<byte> VerifyCmd = new List<byte>() { Convert.ToByte(0x49) };
+            List<byte> VerifyCmd = new List<byte>() { 0x49 };
             byte[] Length = new byte[1] { 0x06 };
             byte[] Addr = new byte[] { Address[0], Address[1], Address[2], Address[3] };
             byte[] Option = new byte[2] { 0x04, 0x00 };
@@ -346,7 +346,7 @@ namespace GARLATIX
         }
         public byte Encrypt()
         {
-            List<byte> EncryptCmd = new List<byte>() { Convert.ToByte(0x49) };  //首字节固定为0X49，表示此数据格式为ISP自定义数据格式
+            List<byte> EncryptCmd = new List<byte>() { 0x49 };  //首字节固定为0X49，表示此数据格式为ISP自定义数据格式
             byte[] Length = new byte[1] { 0x09 };  //长度字节
             byte[] Addr = new byte[4];   //Flash地址，此四字节为0
             byte[] Option = new byte[2] { 0x00, 0x00 };  //附加的命令选项，目前没有任何选项，为0。
@@ -491,7 +491,7 @@ namespace GARLATIX
             {
                 if (CheckBox_Encrypt.Checked || CheckBox_Encrypt2.Checked)
                 {
-                    List<byte> EncryptCmd = new List<byte>() { Convert.ToByte(0x49) };  //首字节固定为0X49，表示此数据格式为ISP自定义数据格式
+                    List<byte> EncryptCmd = new List<byte>() { 0x49 };  //首字节固定为0X49，表示此数据格式为ISP自定义数据格式
                     byte[] Length = new byte[1] { 0x08 };  //长度字节
                     byte[] Addr = new byte[4] { 0x00, 0x00, 0x00, 0x00 };
                     byte[] Option = new byte[2] { 0x00, 0x00 };
@@ -739,7 +739,7 @@ namespace GARLATIX
         #region 读取Flash
         public byte Read(byte[] Address, ushort length)
         {
-            List<byte> ReadCmd = new List<byte>() { Convert.ToByte(0x49) };
+            List<byte> ReadCmd = new List<byte>() { 0x49 };
             byte[] Length = new byte[1] { 0x05 };
             byte[] Addr = new byte[] { Address[0], Address[1], Address[2], Address[3] };
             byte[] Len = BitConverter.GetBytes(length);
@@ -770,7 +770,7 @@ namespace GARLATIX
         /// </summary>
         private byte VerifyACKRead(byte[] ReceiveData, ushort Lenght)
         {
-            if (!(ReceiveData[0] == 0x49 && ReceiveData[7] == (Byte)(Lenght >> 8)) || !(ReceiveData[6] == (byte)Lenght))
+            if (!(ReceiveData[0] == 0x49 && ReceiveData[7] == (Lenght >> 8)) || !(ReceiveData[6] == (byte)Lenght))
             {
                 return 1;
             }
@@ -788,7 +788,7 @@ namespace GARLATIX
         /// </summary>
         public byte UploadRead(byte[] address, ushort length, ref byte[] data)
         {
-            List<byte> ReadCmd = new List<byte>() { Convert.ToByte(0x49) };
+            List<byte> ReadCmd = new List<byte>() { 0x49 };
             byte[] Length = new byte[1] { 0x05 };
             byte[] Addr = new byte[] { address[0], address[1], address[2], address[3] };
             byte[] Len = BitConverter.GetBytes(length);
@@ -863,7 +863,7 @@ namespace GARLATIX
             double perReadProgress = 80000 / oneWholeSegByRead;
             int readCount = 0, progressStart = 10;
             oneWholeSegByRead = 0;
-            byte[] singleReadData = new byte[512];
+            byte[] singleReadData = new byte[singleReadLen];
 
             List<HexLineData> UploadHexData = new List<HexLineData>();
 
@@ -893,9 +893,9 @@ namespace GARLATIX
                     }
                     else//last time
                     {
-                        uint lastSingleReadLen = (uint)(segs.Len[i] - 512 * (oneWholeSegByRead - 1));
+                        uint lastSingleReadLen = segs.Len[i] - singleReadLen * (oneWholeSegByRead - 1);
                         byte[] lastSingleReadData = new byte[lastSingleReadLen];
-                        if (UploadRead(BitConverter.GetBytes(segs.flashAddr[i] + (oneWholeSegByRead - 1) * singleReadLen), (ushort)(lastSingleReadLen), ref lastSingleReadData) == (byte)FrameStatus.Fail)
+                        if (UploadRead(BitConverter.GetBytes(segs.flashAddr[i] + (oneWholeSegByRead - 1) * singleReadLen), (ushort)lastSingleReadLen, ref lastSingleReadData) == (byte)FrameStatus.Fail)
                         {
                             LogInfo("读取不成功！", InfoColor.Red);
                             RunErrorDisplay();
@@ -1071,7 +1071,7 @@ namespace GARLATIX
                         IntelCheckSumCal(ref eachLineData);
                         hexDataList.Add(eachLineData);
                         hexDataBaseAddr += (byte)remainLen;
-                        remainLen -= (byte)remainLen;
+                        remainLen -= remainLen;
                         dataCount++;
                     }
 

@@ -51,7 +51,7 @@ namespace GARLATIX
             byte[] buffer = new byte[s.Length / 2];
 
             for (int i = 0; i < s.Length; i += 2)
-                buffer[i / 2] = (byte)Convert.ToByte(s.Substring(i, 2), 16);
+                buffer[i / 2] = Convert.ToByte(s.Substring(i, 2), 16);
 
             return buffer;
         }
@@ -351,7 +351,7 @@ namespace GARLATIX
             string passWord = string.Empty;
             uint Encrypt2 = 0x00;
             uint DisorderEn = 0x00;
-            ushort Disorder = (ushort)(0x0000);
+            ushort Disorder = 0x0000;
             TargetFile_SegProcess.SegsInfo segs = segsInfo;
             int segsNum = segs.flashAddr.Count;                  //暂存段数
             for (int i = 0; i < segsNum; i++)
