@@ -412,7 +412,6 @@ namespace GARLATIX
         public byte[] Crc16Calc(byte[] HexStrBytes, int offset, int lenght)
         {
             ushort CRC = 0xFFFF;
-            byte[] HexByteArray;
 
             for (int i = offset; i < (offset + lenght); i++)
             {
@@ -431,8 +430,7 @@ namespace GARLATIX
             CRC ^= 0xFFFF;
             // BitConverter gives the bytes in host order, which is low byte first on the
             // little-endian Windows hosts this runs on. Frames carry the CRC in that order.
-            HexByteArray = BitConverter.GetBytes(CRC);
-            return HexByteArray;
+            return BitConverter.GetBytes(CRC);
         }
         /// <summary>
         /// Builds a frame as 0x65, a length byte, Info, then the two CRC bytes. The CRC covers the
@@ -441,16 +439,14 @@ namespace GARLATIX
         public byte[] GenerateFrameByInfo(byte[] Info)
         {
             List<byte> FrameArray = new List<byte>() { 0x65 };
-            byte[] Infotmp = Info;
             // Convert.ToByte throws OverflowException when Info is longer than 255 bytes. This is
             // why WriteRamCode caps each packet at 240 data bytes plus a 3-byte header.
-            byte[] Lentmp = new byte[] { Convert.ToByte(Infotmp.Length) };
+            byte[] Lentmp = new byte[] { Convert.ToByte(Info.Length) };
             FrameArray.InsertRange(1, Lentmp);
-            FrameArray.InsertRange(2, Infotmp);
+            FrameArray.InsertRange(2, Info);
             byte[] CrcTemp = Crc16Calc(FrameArray.ToArray(), 0, FrameArray.ToArray().Length);
-            FrameArray.InsertRange(2 + Infotmp.Length, CrcTemp);
-            byte[] FrameItem = FrameArray.ToArray();
-            return FrameItem;
+            FrameArray.InsertRange(2 + Info.Length, CrcTemp);
+            return FrameArray.ToArray();
         }
         /// <summary>
         /// Reply check: the header must be 0x65, the last two bytes must match the CRC of
@@ -744,7 +740,7 @@ namespace GARLATIX
             byte[] FrameArray = GenerateFrameByInfo(Info);
             SerialOutBytes(FrameArray, 0, FrameArray.Length);
             SerialInBytes(5, 1000);
-            return MainForm1.ACKStatusCheck(MainForm1.ReceiveData, "Jump不成功！", "Jump成功！");
+            return ACKStatusCheck(ReceiveData, "Jump不成功！", "Jump成功！");
         }
         /// <summary>
         /// The third byte is the checksum of the first two. For example, half duplex {0x18, 0x01}

@@ -132,7 +132,7 @@ namespace GARLATIX
                     // initial rate, reconnects, reloads the RAM code and raises the rate to 230400
                     // again. The order matters: the RAM code has to be running before SetBaudRate
                     // is sent.
-                    MainForm1.SerialPort_Communiction.BaudRate = MainForm1.Frequency;//停止波特率后,用080E的波特率
+                    SerialPort_Communiction.BaudRate = Frequency;//停止波特率后,用080E的波特率
                     if (this.ConnectCMD() != 0) return 1;
                     // 0x20000000 is the load address of the RAM code; the upper RAM code written
                     // by WriteUpperRameCode goes to 0x20001000.
@@ -162,7 +162,7 @@ namespace GARLATIX
                 if (result == 0)
                 {
                     Encrypted = false;
-                    MainForm1.SerialPort_Communiction.BaudRate = MainForm1.Frequency;//停止波特率后,用080E的波特率
+                    SerialPort_Communiction.BaudRate = Frequency;//停止波特率后,用080E的波特率
                     if (this.ConnectCMD() != 0) return 1;
                     if (this.DowanloadRamCodeCMD(0x20000000) != 0) return 1;
                     if (this.DowanLoadRamCodeDate(this.Crystal) != 0) return 1;
@@ -251,7 +251,7 @@ namespace GARLATIX
             {
                 //实例化IO流
                 BinaryReader br;
-                string assemblyName = Assembly.GetExecutingAssembly().GetName().Name.ToString();
+                string assemblyName = Assembly.GetExecutingAssembly().GetName().Name;
                 // The embedded resource name is the assembly name followed by the file name, so
                 // renaming the assembly or the file breaks the lookup.
                 Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(assemblyName + ".m_flash_upper.hc006");
@@ -337,10 +337,9 @@ namespace GARLATIX
         /// <returns></returns>
         public byte RamJump(uint address)
         {
-            byte[] JUMP_ADDRESS = BitConverter.GetBytes(address);
             List<byte> MyList = new List<byte>() { 0x49 };
             byte[] Command_Data = new byte[] { 0x0D };
-            byte[] Addr = JUMP_ADDRESS;
+            byte[] Addr = BitConverter.GetBytes(address);
             byte[] length = new byte[] { 0x00, 0x00 };
             MyList.InsertRange(0x01, Command_Data);
             MyList.InsertRange(0x02, Addr);
@@ -543,10 +542,9 @@ namespace GARLATIX
         {
             List<byte> MyList = new List<byte>() { 0x49 };
             byte[] Command_Data = new byte[] { 0x03 };
-            byte[] Addr = Address;
             byte[] length = new byte[] { 0x00, 0x00 };
             MyList.InsertRange(0x01,Command_Data);
-            MyList.InsertRange(0x02,Addr);
+            MyList.InsertRange(0x02,Address);
             MyList.InsertRange(0x06,length);
             byte[] checksum = new byte[] { CheckSum(MyList.ToArray(), 0, MyList.ToArray().Length) };
             MyList.InsertRange(0x08,checksum);
@@ -641,7 +639,7 @@ namespace GARLATIX
                     return Reslust;
                 }
 
-                laster_page = BitConverter.ToUInt32(address, 0); ;
+                laster_page = BitConverter.ToUInt32(address, 0);
             }
 
             LogInfo("空白检查成功！检查结果：空白");
@@ -1044,12 +1042,11 @@ namespace GARLATIX
         {
             List<byte> MyList = new List<byte>() { 0x49 };
             byte[] Command_Data = new byte[] { 0x04 };
-            byte[] Addr = Address;
             // The 16-bit little-endian length matches the Data.Length used for the checksum
             // position below.
             byte[] length = new byte[] { (byte)Data.Length, (byte)(Data.Length >> 8) };
             MyList.InsertRange(0x01,Command_Data);
-            MyList.InsertRange(0x02,Addr);
+            MyList.InsertRange(0x02,Address);
             MyList.InsertRange(0x06,length);
             MyList.InsertRange(0x08,Data);
             byte checksum = CheckSum(MyList.ToArray(), 0, MyList.ToArray().Length);
@@ -1082,7 +1079,6 @@ namespace GARLATIX
                 special_address = new uint[4] { 0x410, 0x414, 0x418, 0x41C };
             else if (mcuType == "M012")
                 special_address = new uint[] { 0xC8, 0xCC, 0xD0, 0xD4, 0xD8 };
-            count = 0;
             foreach (uint item in special_address)
             {
                 // count grows 4 bytes for each key address inside this packet; firstFour is the
@@ -1096,8 +1092,7 @@ namespace GARLATIX
             }
             if (count == 0)
             {
-                result = Write(BitConverter.GetBytes(flashAddr), orgData);
-                return result;
+                return Write(BitConverter.GetBytes(flashAddr), orgData);
             }
             else
             {
@@ -1113,16 +1108,14 @@ namespace GARLATIX
                 // key bytes are never sent.
                 if (result != 0 || orgData.Length == (count + (data1 == null ? 0 : data1.Length)))
                     return result;
-                UInt32 resume_offset = 0;
-                resume_offset = count;
+                UInt32 resume_offset = count;
                 if (data1 != null)
                     resume_offset = resume_offset + (uint)data1.Length;
                 byte[] data2 = new byte[orgData.Length - resume_offset];
                 Array.Copy(orgData, resume_offset, data2, 0, data2.Length);
                 // Writing resumes right after the key words, which are skipped; this assumes those
                 // words lie contiguously from the first one.
-                result = Write(BitConverter.GetBytes(flashAddr + resume_offset), data2);
-                return result;
+                return Write(BitConverter.GetBytes(flashAddr + resume_offset), data2);
             }
         }
 

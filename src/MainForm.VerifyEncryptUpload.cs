@@ -589,7 +589,6 @@ namespace GARLATIX
                 return 0;
             byte[] protectData = new byte[12];   //口令数据区
             protectData.Initialize();
-            protectData.ToString();
             // The password is copied in its default ANSI encoding and zero-padded to 12 bytes; a
             // password of more bytes is refused.
             byte[] passWordBytes = Encoding.Default.GetBytes(TextBox_Password.Text);
@@ -624,8 +623,7 @@ namespace GARLATIX
                 return 0;
             byte[] protectData = new byte[12]; //清零，准备写入
             protectData.Initialize();
-            byte result = Write(BitConverter.GetBytes(0x0317FFE0), protectData);
-            return result;
+            return Write(BitConverter.GetBytes(0x0317FFE0), protectData);
         }
         /// <summary>
         /// When both levels are chosen, the two enable words are written together as 8 contiguous
@@ -660,8 +658,7 @@ namespace GARLATIX
             }
             else if (CheckBox_Encrypt.Checked && !CheckBox_Encrypt2.Checked)
             {
-                protectData = new byte[8];
-                Array.Resize(ref protectData, 4);   //调整
+                protectData = new byte[4];
                 Array.Copy(BitConverter.GetBytes(ENCRYPTE_LV1_EN), 0, protectData, 0, 4);
                 if (mcuType == "M010")
                 {
@@ -680,10 +677,8 @@ namespace GARLATIX
             }
             else if (!CheckBox_Encrypt.Checked && CheckBox_Encrypt2.Checked)
             {
-                protectData = new byte[8];
-                Array.Resize(ref protectData, 4);
+                protectData = new byte[4];
                 Array.Copy(BitConverter.GetBytes(ENCRYPTE_LV2_EN), 0, protectData, 0, 4);
-                Addr = BitConverter.GetBytes(0x414);
                 if (mcuType == "M010")
                 {
                     Addr = BitConverter.GetBytes(0x414);
@@ -701,8 +696,7 @@ namespace GARLATIX
             }
             else
                 return 0;
-            byte result = Write(Addr, protectData);
-            return result;
+            return Write(Addr, protectData);
         }
 
         /// <summary>
@@ -725,8 +719,7 @@ namespace GARLATIX
                 }
                 else
                     return 0;
-                byte result2 = Write(Addr, protectData);
-                return result2;
+                return Write(Addr, protectData);
             }
             else
             {
@@ -1024,8 +1017,6 @@ namespace GARLATIX
             {
                 hexDataList.Clear();
                 HexLineData eachLineData = new HexLineData();
-
-                ushort num = (ushort)(binData.Length / (1024 * 64)); //num：表示64KB整数个数
 
                 uint hexDataBaseAddr = addr;
                 int dataCount = 0;

@@ -517,7 +517,6 @@ namespace GARLATIX
         {
             TargetFile_SegProcess.SegsInfo segs = segsInfo;
             int segsNum = segs.flashAddr.Count;                  //暂存段数
-            string passWord = string.Empty;
 
             for (int i = 0; i < segsNum; i++)
             {
@@ -807,9 +806,8 @@ namespace GARLATIX
             TextBox_PageSize.Text = SelectedMCU.PageSize;
             TextBox_PageCount.Text = SelectedMCU.PageCount;
             TextBox_FlashSize.Text = SelectedMCU.FlashSize;
-            var FrequenceList = SelectedMCU.FrequenceList;
             ComboBox_Frequency.Items.Clear();
-            ComboBox_Frequency.Items.AddRange(FrequenceList);
+            ComboBox_Frequency.Items.AddRange(SelectedMCU.FrequenceList);
             // Assumes every chip lists at least one frequency, otherwise index 0 is out of range.
             ComboBox_Frequency.SelectedIndex = 0;
             // Turns off auto numbering, so a serial-number address checked against the old chip's
