@@ -836,8 +836,8 @@ namespace GARLATIX
         /// </summary>
         public byte UploadHexFileFlash()
         {
-            // The extended-address state is reset so that the first segment always emits a type-04
-            // record.
+            // The extended-address state is reset to 0, so the first segment emits a type-04 record
+            // whenever it lies above 64 KB.
             high2BytesDealed = 0;
             TargetFile_SegProcess.SegsInfo segs = segsInfo;
             int segsNum = segs.flashAddr.Count;
